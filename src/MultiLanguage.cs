@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class MultiLanguage {
+    public string ID;
+    public string[] Text;
+}
