@@ -14,7 +14,7 @@ public class CameraFocus : MonoBehaviour
         Shared = this;
     }
 
-    public void FocusOnTarget(Transform target, System.Action callBack)
+    public void FocusOnTarget(Transform target, System.Action callBack = null)
     {
         // A new focus cancels any glide in progress, so the old callback never runs.
         StopAllCoroutines();

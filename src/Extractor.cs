@@ -18,7 +18,7 @@ public class Extractor : Workplace {
   }
 
   void Start() {
-    Enviroment[] enviromentsToExtract = GetEnviromentsInRange(transform.position, Range, (Production.Type == GoodsType.Wood) ? EnviromentType.Wood : EnviromentType.Stone);
+    Enviroment[] enviromentsToExtract = GetEnviromentsInRange(transform.position, Range, (Production.Type == GoodsType.Wood) ? EnviromentType.Tree : EnviromentType.Rock);
 
     // Output ratio is resources found over BestEnviromentsAmount. For example, 3 trees with a best
     // of 6 gives 0.5.

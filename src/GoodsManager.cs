@@ -46,8 +46,8 @@ public class GoodsManager : MonoBehaviour
 
     private void Start()
     {
-        UpdateMainLabel((int)(GoodsType.Food));
-        UpdateMainLabel((int)(GoodsType.Fruits));
+        UpdateMainLabel((int)(GoodsType.Wood));
+        UpdateMainLabel((int)(GoodsType.Stone));
         UpdateMainLabel((int)(GoodsType.Gold));
     }
 

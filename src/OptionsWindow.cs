@@ -110,7 +110,7 @@ public class OptionsWindow : MonoBehaviour {
 		// The game is unpaused before leaving, because the time scale is shared with the next
 		// scene.
 		GameManager.Shared.IsPaused = false;
-		SceneManager.LoadScene (1);
+		SceneManager.LoadScene (0);
 	}
 
 	public void ShowQuitConfirmation ()

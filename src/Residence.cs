@@ -453,9 +453,9 @@ public class Residence : MonoBehaviour
     {
         if (myCivilian != null)
         {
-            // Mirrors AddUnit in setup, but releases only one unit even when CivilliansCapacity is
-            // greater than 1.
-            UnitsManager.RemoveUnit();
+            // Mirrors AddUnit in setup: one unit for each of CivilliansCapacity.
+            for (int i = 0; i < CivilliansCapacity; i++)
+                UnitsManager.RemoveUnit();
 
             Destroy(myCivilian.gameObject);
             myCivilian = null;

@@ -49,8 +49,8 @@ public class TutorialManager : MonoBehaviour
             return;
         }
 
-        // With the queue empty or the tutorial declined, the manager disables itself for good.
-        if(TutorialsQueue.Count <= 0 || !DoTutorial)
+        // With the queue empty, the manager disables itself for good; a declined step still pops.
+        if(TutorialsQueue.Count <= 0)
         {
             enabled = false;
             return;
@@ -114,7 +114,7 @@ public class TutorialManager : MonoBehaviour
         TutorialsQueue[0].OnExit();
         TutorialsQueue.RemoveAt(0);
 
-        if (TutorialsQueue.Count > 0)
+        if (TutorialsQueue.Count > 0 && DoTutorial)
         {
             TutorialsQueue[0].OnEnter();
             // Tracks the index of the running step so it can be passed back to LoadTutorial.
@@ -141,6 +141,14 @@ public class TutorialManager : MonoBehaviour
     public void ShowHand(Transform target, float angle, bool worldTarget = false)
     {
         Hand.ShowHand(target, angle, worldTarget);
+    }
+
+    /// <summary>
+    /// Points down at a structure on the map and follows it on screen.
+    /// </summary>
+    public void ShowHand(Transform target)
+    {
+        Hand.ShowHand(target, -90, true);
     }
 
     public void ShowDragHand(Transform target)

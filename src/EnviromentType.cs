@@ -1,0 +1,5 @@
+public enum EnviromentType
+{
+    Tree,
+    Rock
+}

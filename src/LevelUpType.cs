@@ -1,0 +1,6 @@
+public enum LevelUpType
+{
+    Nothing,
+    Sublevel,
+    Level
+}

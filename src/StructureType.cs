@@ -1,0 +1,7 @@
+public enum StructureType
+{
+    Residence,
+    LumberMill,
+    Farm,
+    Bakery
+}
