@@ -1,4 +1,5 @@
 using UnityEngine;
+using System.Collections;
 using System.Collections.Generic;
 
 /// <summary>
@@ -67,13 +68,29 @@ public class TutorialManager : MonoBehaviour
 
     public void LoadTutorial(int index = 0)
     {
-        loaded = true;
         CurrentTutorialIndex = index;
 
         // Assumes index is below the number of tutorials; an empty queue throws on OnEnter.
         if (DoTutorial)
         {
             PopulateTutorial();
+        }
+
+        StartCoroutine(EnterLoadedTutorial());
+    }
+
+    /// <summary>
+    /// Structures rebuilt from a save register in their Start, a frame after the load, and the
+    /// steps look them up on entering.
+    /// </summary>
+    IEnumerator EnterLoadedTutorial()
+    {
+        yield return null;
+
+        loaded = true;
+
+        if (DoTutorial)
+        {
             TutorialsQueue[0].OnEnter();
         }
     }
