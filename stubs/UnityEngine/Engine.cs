@@ -57,7 +57,6 @@ namespace UnityEngine
         public static void Frame(float frameTime)
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = frameTime;
             Time.unscaledTime += frameTime;
             Time.deltaTime = frameTime * Time.timeScale;
             Time.time += Time.deltaTime;
@@ -355,7 +354,7 @@ namespace UnityEngine
 
         private static bool IsSerialized(FieldInfo field)
         {
-            return !field.IsStatic && !field.IsInitOnly && !field.IsNotSerialized
+            return !field.IsStatic && !field.IsInitOnly && !field.IsDefined(typeof(NonSerializedAttribute), false)
                 && (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
                 && IsSerializableType(field.FieldType);
         }
@@ -556,7 +555,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
-        public static float unscaledDeltaTime { get; internal set; }
         public static float time { get; internal set; }
         public static float unscaledTime { get; internal set; }
         public static int frameCount { get; internal set; }
@@ -573,7 +571,6 @@ namespace UnityEngine
 
         public static bool GetMouseButton(int button) { return button == 0 && held; }
         public static bool GetMouseButtonDown(int button) { return button == 0 && held && !wasHeld; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && !held && wasHeld; }
         public static bool anyKey { get { return held || keysDown.Count > 0; } }
         public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
 

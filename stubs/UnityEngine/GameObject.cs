@@ -38,8 +38,6 @@ namespace UnityEngine
 
         public Transform transform { get; private set; }
 
-        public GameObject gameObject { get { return this; } }
-
         public bool activeSelf { get { return activeSelfField; } }
 
         public bool activeInHierarchy
@@ -67,8 +65,6 @@ namespace UnityEngine
             Engine.ActiveChanged(this, wasActive);
         }
 
-        public bool CompareTag(string value) { return tag == value; }
-
         public T GetComponent<T>()
         {
             foreach (Component component in components)
@@ -77,11 +73,6 @@ namespace UnityEngine
                     return (T)(object)component;
             }
             return default(T);
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return components.Find(type.IsInstanceOfType);
         }
 
         public T[] GetComponents<T>()
@@ -187,15 +178,7 @@ namespace UnityEngine
             set { gameObject.name = value; }
         }
 
-        public string tag
-        {
-            get { return gameObject.tag; }
-            set { gameObject.tag = value; }
-        }
-
         public T GetComponent<T>() { return gameObject.GetComponent<T>(); }
-
-        public Component GetComponent(Type type) { return gameObject.GetComponent(type); }
 
         public T[] GetComponents<T>() { return gameObject.GetComponents<T>(); }
 
@@ -286,12 +269,6 @@ namespace UnityEngine
                 return null;
             }
             return StartCoroutine((IEnumerator)method.Invoke(this, null));
-        }
-
-        public void StopCoroutine(Coroutine coroutine)
-        {
-            if (coroutine != null)
-                coroutine.done = true;
         }
 
         public void StopAllCoroutines()
@@ -488,8 +465,6 @@ namespace UnityEngine
 
             Engine.ActiveChanged(gameObject, wasActive);
         }
-
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
 
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 

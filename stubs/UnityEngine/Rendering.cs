@@ -79,17 +79,10 @@ namespace UnityEngine
         }
 
         public void SetColor(string propertyName, Color value) { colors[propertyName] = value; }
-
-        public Color GetColor(string propertyName)
-        {
-            Color value;
-            return colors.TryGetValue(propertyName, out value) ? value : Color.black;
-        }
     }
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         private bool instanced;
 
@@ -121,7 +114,6 @@ namespace UnityEngine
 
     public class SpriteRenderer : Renderer
     {
-        public Sprite sprite;
         public Color color = Color.white;
     }
 
@@ -196,12 +188,6 @@ namespace UnityEngine
         {
             object value;
             return parameters.TryGetValue(name, out value) && (bool)value;
-        }
-
-        public int GetInteger(string name)
-        {
-            object value;
-            return parameters.TryGetValue(name, out value) ? (int)value : 0;
         }
 
         public void SetBool(string name, bool value) { Set(name, value, false); }
