@@ -50,8 +50,8 @@ public class TutorialManager : MonoBehaviour
             return;
         }
 
-        // With the queue empty, the manager disables itself for good; a declined step still pops.
-        if(TutorialsQueue.Count <= 0)
+        // With the queue empty or the tutorial declined, the manager disables itself for good.
+        if(TutorialsQueue.Count <= 0 || !DoTutorial)
         {
             enabled = false;
             return;
@@ -131,7 +131,7 @@ public class TutorialManager : MonoBehaviour
         TutorialsQueue[0].OnExit();
         TutorialsQueue.RemoveAt(0);
 
-        if (TutorialsQueue.Count > 0 && DoTutorial)
+        if (TutorialsQueue.Count > 0)
         {
             TutorialsQueue[0].OnEnter();
             // Tracks the index of the running step so it can be passed back to LoadTutorial.

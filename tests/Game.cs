@@ -26,7 +26,9 @@ public sealed class Game : IDisposable
     public static Game Island(bool tutorial = false)
     {
         var game = new Game();
-        game.Run("button play", "wait 3", tutorial ? "wait 0" : "button no");
+        game.Run("button play", "wait 3");
+        if (!tutorial)
+            game.Run("button no");
         return game;
     }
 
