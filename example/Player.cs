@@ -41,63 +41,42 @@ public class Player
         if (words.Length == 0)
             return;
 
-        float a, b;
-        switch (words[0].ToLowerInvariant())
+        string command = words[0].ToLowerInvariant();
+        float a = 0, b = 0;
+        bool point = words.Length == 3 && Number(words[1], out a) && Number(words[2], out b);
+        KeyCode key;
+
+        if (command == "show" && words.Length == 1)
         {
-            case "wait":
-                if (words.Length == 2 && Number(words[1], out a))
-                {
-                    Wait(a);
-                    return;
-                }
-                break;
-            case "button":
-                if (words.Length == 2)
-                {
-                    Press(words[1]);
-                    Wait(InputPause);
-                    return;
-                }
-                break;
-            case "drag":
-                if (words.Length == 4 && Number(words[2], out a) && Number(words[3], out b))
-                {
-                    Drag(words[1], a, b);
-                    Wait(InputPause);
-                    return;
-                }
-                break;
-            case "tap":
-                if (words.Length == 3 && Number(words[1], out a) && Number(words[2], out b))
-                {
-                    Tap(a, b);
-                    Wait(InputPause);
-                    return;
-                }
-                break;
-            case "pan":
-                if (words.Length == 3 && Number(words[1], out a) && Number(words[2], out b))
-                {
-                    Pan(a, b);
-                    Wait(InputPause);
-                    return;
-                }
-                break;
-            case "key":
-                KeyCode key;
-                if (words.Length == 2 && Enum.TryParse(words[1], true, out key))
-                {
-                    Engine.PressKey(key);
-                    Frame();
-                    Wait(InputPause);
-                    return;
-                }
-                break;
-            case "show":
-                Show();
-                return;
+            Show();
+            return;
         }
-        output.WriteLine("can't do: " + line.Trim());
+        if (command == "wait" && words.Length == 2 && Number(words[1], out a))
+        {
+            Wait(a);
+            return;
+        }
+
+        if (command == "button" && words.Length == 2)
+            Press(words[1]);
+        else if (command == "drag" && words.Length == 4 && Number(words[2], out a) && Number(words[3], out b))
+            Drag(words[1], a, b);
+        else if (command == "tap" && point)
+            Tap(a, b);
+        else if (command == "pan" && point)
+            Pan(a, b);
+        else if (command == "key" && words.Length == 2 && Enum.TryParse(words[1], true, out key))
+        {
+            Engine.PressKey(key);
+            Frame();
+        }
+        else
+        {
+            output.WriteLine("can't do: " + line.Trim());
+            return;
+        }
+
+        Wait(InputPause);
     }
 
     private static bool Number(string word, out float value)

@@ -22,7 +22,6 @@ public class Balloon : MonoBehaviour
         RequestedArrow.SetActive(dir < 0);
 
         Positioner.Setup(unit.transform, Offset);
-        Positioner.SetPosition(unit.transform.position + Offset);
     }
 
     public void Hide()

@@ -41,7 +41,7 @@ public class Movement : MonoBehaviour
 
     private void Update()
     {
-        if (!isMoving || path == null || GameManager.Shared.IsPaused)
+        if (!isMoving || path == null)
             return;
 
         if (targetIndex >= path.Length)
