@@ -24,7 +24,8 @@ public class Player
     private readonly TextWriter output;
 
     /// <summary>
-    /// Registers the scenes and loads the title screen.
+    /// Registers the scenes, loads the title screen at the end of one frame and runs the title's
+    /// first frame (its Start) before any input, as Unity does.
     /// </summary>
     public Player(TextWriter output)
     {
@@ -32,6 +33,7 @@ public class Player
         Engine.Reset();
         Scenes.Register();
         SceneManager.LoadScene(0);
+        Frame();
         Frame();
     }
 

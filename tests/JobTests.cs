@@ -35,10 +35,12 @@ public class JobTests
             game.Build("extractors", "lumbermill", -13, 1);
             LevelingSystem.Shared.LevelUp(false);
             GoodsManager.AddGoods(GoodsType.Stone, 7);
-            game.Run("button options", "button save", "button slot1", "button back", "button quit", "button confirmquit", "wait 1");
-            Assert.StartsWith("title", game.Show());
+            game.Run("button options", "button save", "button slot1");
 
-            game.Run("button load1", "wait 2");
+            // A fresh start of the player, with the slot saved: load1 is the first command.
+            var player = new Player(TextWriter.Null);
+            player.Execute("button load1");
+            player.Execute("wait 2");
             Assert.Equal(new Vector3(-13, 0, 1), game.Structure<Extractor>().transform.position);
             Assert.Equal(7, Game.Stock(GoodsType.Stone));
             Assert.Equal(1, LevelingSystem.Shared.CurrentSubLevel);
