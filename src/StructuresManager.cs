@@ -222,7 +222,8 @@ public class StructuresManager : MonoBehaviour
 
     public void UnSelectStructure()
     {
-        if(currentStructure != null)
+        // A structure destroyed from its window stays selected, though it now compares equal to null.
+        if((object)currentStructure != null)
         {
             currentStructure = null;
             HideDeleteButton();

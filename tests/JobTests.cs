@@ -249,6 +249,7 @@ public class JobTests
             Assert.Equal(5, Game.Stock(GoodsType.Wood));
 
             game.Run("tap 9 -5", "button destroy", "wait 0.5");
+            Assert.DoesNotContain("delete", game.Show());
             Assert.Empty(Game.All<Unit>());
             Assert.Equal(10, Game.Stock(GoodsType.Wood));
             Assert.Equal(5000 - 150 + 25 + 50, Game.Stock(GoodsType.Gold));
