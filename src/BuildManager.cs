@@ -26,6 +26,7 @@ public class BuildManager : MonoBehaviour
 		if (Shared != null)
 		{
 			Destroy(gameObject);
+			return;
 		}
 		Shared = this;
 

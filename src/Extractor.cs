@@ -60,8 +60,11 @@ public class Extractor : Workplace {
       yield return null;
     } while(ElapsedProductionTime < ProductionTime);
 
-    // Goods are added only when the gold tax can be paid. Otherwise isProducing stays true with
-    // the timer full.
+    // Goods are added only when the gold tax can be paid, so the cycle waits with the timer full
+    // until it can.
+    while(!GoodsManager.HasInStock(GoodsType.Gold, GoldTax))
+      yield return null;
+
     if(GoodsManager.HasInStock(GoodsType.Gold, GoldTax)) {
       GoodsManager.GetGoods(GoodsType.Gold, GoldTax);
       GoodsManager.AddGoods(Production.Type, AmountToProduce);
@@ -75,11 +78,11 @@ public class Extractor : Workplace {
   }
 
   public static Enviroment[] GetEnviromentsInRange(Vector3 position, float range, EnviromentType type) {
-    // Looks only at colliders on layer 10. Returns null, not an empty array, when nothing is hit.
+    // Looks only at colliders on layer 10. Returns an empty array when nothing is hit.
     Collider[] enviromentsHitted = Physics.OverlapSphere(position, range, 1 << 10);
 
     if(enviromentsHitted.Length <= 0)
-      return null;
+      return new Enviroment[0];
 
     List<Enviroment> enviromentToExtract = new List<Enviroment>();
 

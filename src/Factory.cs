@@ -220,8 +220,10 @@ public class Factory : Workplace
         }
         while (ElapsedProductionTime < ProductionTime);
 
-        // Without enough gold, isProducing stays true and the timer is not reset, so this factory
-        // stops producing.
+        // Without enough gold, the cycle waits with the timer full until the tax can be paid.
+        while (!GoodsManager.HasInStock(GoodsType.Gold, GoldTax))
+            yield return null;
+
         if (GoodsManager.HasInStock(GoodsType.Gold, GoldTax))
         {
             GoodsManager.GetGoods(GoodsType.Gold, GoldTax);

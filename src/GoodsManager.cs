@@ -33,7 +33,10 @@ public class GoodsManager : MonoBehaviour
     private void Awake()
     {
         if (Shared != null)
+        {
             Destroy(this.gameObject);
+            return;
+        }
 
         Shared = this;
 

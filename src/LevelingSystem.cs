@@ -20,7 +20,7 @@ public class LevelingSystem : MonoBehaviour
 
     /// <summary>
     /// Civilians needed for the next step: the next sublevel's minimum, or the next level's first
-    /// sublevel at the last sublevel.
+    /// sublevel at the last sublevel; at the very last sublevel, its own minimum.
     /// </summary>
     public int UnitsToLevelUp
     {
@@ -28,15 +28,20 @@ public class LevelingSystem : MonoBehaviour
         {
             if (CurrentSubLevel < levelsProperties[CurrentLevel - 1].Length - 1)
                 return levelsProperties[CurrentLevel - 1][CurrentSubLevel+1].MinCivilians;
-            else
+            else if (CurrentLevel < levelsProperties.Count)
                 return levelsProperties[CurrentLevel][0].MinCivilians;
+            else
+                return CiviliansCap;
         }
     }
 
     void Awake()
     {
         if (Shared != null)
+        {
             Destroy(this.gameObject);
+            return;
+        }
 
         Shared = this;
         // Index is level minus one; the list holds the same array references as the inspector
@@ -74,14 +79,17 @@ public class LevelingSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// Same threshold as UnitsToLevelUp, compared against units in game.
+    /// Same threshold as UnitsToLevelUp, compared against units in game; false at the very last
+    /// sublevel.
     /// </summary>
     public bool CheckGameUnitsNumber()
     {
         if (CurrentSubLevel < levelsProperties[CurrentLevel - 1].Length - 1)
             return UnitsManager.Shared.InGameUnit >= levelsProperties[CurrentLevel - 1][CurrentSubLevel + 1].MinCivilians;
-        else
+        else if (CurrentLevel < levelsProperties.Count)
             return UnitsManager.Shared.InGameUnit >= levelsProperties[CurrentLevel][0].MinCivilians;
+        else
+            return false;
     }
 
     /// <summary>
@@ -116,11 +124,11 @@ public class LevelingSystem : MonoBehaviour
             return LevelUpType.Sublevel;
         }
 
-        // At level 3 the sublevel still resets to 0 before returning Nothing.
-        CurrentSubLevel = 0;
-
+        // At level 3 the sublevel stays as it is and Nothing is returned.
         if (CurrentLevel >= 3)
             return LevelUpType.Nothing;
+
+        CurrentSubLevel = 0;
 
         CurrentLevel++;
 

@@ -253,8 +253,17 @@ public class Residence : MonoBehaviour
     public void ForceLevelUp(int level, int subLevel)
     {
         // Removed under the old level's gold amount before Level changes; SetupResidence then
-        // subscribes it again with the new amount.
+        // subscribes it again with the new amount. A residence already set up also drops its old
+        // goods and units, which setup adds again.
         ResidencesManager.UnsubscribeResidence(this);
+
+        if (setuped)
+        {
+            GoodsManager.UnsubscribeConsumer(currentGoodsForConsumption.Goods);
+
+            for (int i = 0; i < CivilliansCapacity; i++)
+                UnitsManager.RemoveUnit();
+        }
 
         SubLevel = subLevel;
         Level = level;
@@ -267,9 +276,10 @@ public class Residence : MonoBehaviour
 
     public void LevelUpMesh()
     {
-        // Hides the previous level's mesh and shows the current one; Level must be between 1 and
+        // Hides the lower levels' meshes and shows the current one; Level must be between 1 and
         // Meshes.Length.
-        Meshes[Level - 2 >= 0 ? Level - 2 : 0].gameObject.SetActive(false);
+        for (int i = 0; i < Level - 1; i++)
+            Meshes[i].gameObject.SetActive(false);
         Meshes[Level - 1].gameObject.SetActive(true);
     }
     #endregion

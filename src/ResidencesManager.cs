@@ -21,9 +21,12 @@ public class ResidencesManager : MonoBehaviour
 
     private void Awake()
     {
-        // A second instance destroys its own GameObject but still takes over Shared.
+        // A second instance destroys its own GameObject and leaves Shared as it is.
         if (Shared != null)
+        {
             Destroy(gameObject);
+            return;
+        }
 
         Shared = this;
 

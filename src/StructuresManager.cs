@@ -21,10 +21,11 @@ public class StructuresManager : MonoBehaviour
 
     void Awake()
     {
-        // A second instance destroys its object but still overwrites Shared below.
+        // A second instance destroys its object and leaves Shared as it is.
         if(Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         Shared = this;
