@@ -107,8 +107,9 @@ public class Brain : MonoBehaviour
         }
         
         stateQueue.RemoveAt(0);
-        // Throws if the popped state was the last one and not the goal.
-        Current = stateQueue[0].GetType().ToString();      
+        // With the last state popped, Current waits for the idle state that Update pushes.
+        if (stateQueue.Count > 0)
+            Current = stateQueue[0].GetType().ToString();      
     }
 
     public void HardClearState()

@@ -10,7 +10,10 @@ public class CameraFocus : MonoBehaviour
     private void Awake()
     {
         if (Shared != null)
+        {
             Destroy(gameObject);
+            return;
+        }
         Shared = this;
     }
 

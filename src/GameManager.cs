@@ -56,7 +56,10 @@ public class GameManager : MonoBehaviour {
 	void Awake ()
 	{
 		if (Shared != null)
+		{
 			Destroy (gameObject);
+			return;
+		}
 
 		Shared = this;
 	}

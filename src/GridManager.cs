@@ -68,7 +68,10 @@ public class GridManager : MonoBehaviour
     void Awake()
     {
         if (Shared != null)
+        {
             Destroy(this.gameObject);
+            return;
+        }
 
         Shared = this;
 

@@ -11,7 +11,7 @@ public class LoadMesseger : MonoBehaviour {
   private bool loadStarted = false;
 
   /// <summary>
-  /// -1 means no slot chosen. A slot of 0 skips loading when scene 1 opens.
+  /// -1 means no slot chosen: only a slot from 1 up is loaded when scene 1 opens.
   /// </summary>
   public int SlotToLoad = -1;
 
@@ -46,7 +46,7 @@ public class LoadMesseger : MonoBehaviour {
       SlotToLoad = -1;
       Time.timeScale = 1;
     } else if(level == 1) {
-      if(SlotToLoad != 0)
+      if(SlotToLoad > 0)
         SaveLoad.Shared.Load(SlotToLoad);
 
       GUIManager.Shared.FadeOut();

@@ -27,9 +27,11 @@ public class MeshCombiner : MonoBehaviour
 
         if (destroyChildrens)
         {
+            // This object's own filter is among them, and stays.
             for (int i = meshFilters.Length - 1; i >= 0; i--)
             {
-                DestroyImmediate(meshFilters[i].gameObject);
+                if (meshFilters[i].gameObject != gameObject)
+                    DestroyImmediate(meshFilters[i].gameObject);
             }
         }
     }

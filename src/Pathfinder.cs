@@ -31,7 +31,10 @@ public class Pathfinder : MonoBehaviour
     void Awake()
     {
         if (Shared != null)
+        {
             Destroy(this.gameObject);
+            return;
+        }
 
         Shared = this;
         pathRequestQueue = new Queue<PathRequest>();
@@ -122,6 +125,9 @@ public class Pathfinder : MonoBehaviour
                     if (!openSet.Contains(neighbour))
                     {
                         openSet.Add(neighbour);
+                    }
+                    else
+                    {
                         openSet.UpdateItem(neighbour);
                     }
                 }

@@ -43,13 +43,12 @@ public class Pool : MonoBehaviour {
     if(ItensOnPool == null || ItensOnPool.Count <= 0)
       return;
 
-    // Walks backwards so RemoveAt does not shift entries still to be visited.
+    // Walks backwards so RemoveAt does not shift entries still to be visited. Items in use go too,
+    // as the pool would no longer know them.
     for(int i = ItensOnPool.Count - 1; i >= 0 ; i--) {
-      if(!ItensOnPool[i].InUse) {
-        PoolItem item = ItensOnPool[i];
-        ItensOnPool.RemoveAt(i);
-        GameObject.DestroyImmediate(item.gameObject);
-      }
+      PoolItem item = ItensOnPool[i];
+      ItensOnPool.RemoveAt(i);
+      GameObject.DestroyImmediate(item.gameObject);
     }
 
     ItensOnPool.Clear();
@@ -87,6 +86,7 @@ public class Pool : MonoBehaviour {
     if(!poolItem)
       poolItem = newObj.AddComponent<PoolItem>();
 
+    poolItem.UniqueID = ItensOnPool.Count;
     poolItem.MyPool = this;
     ItensOnPool.Add(poolItem);
 

@@ -65,9 +65,10 @@ public class SaveData {
     WriteMarketplaceData();
     WriteGoodsData();
 
-    // Stores the UTC wall-clock time of the save.
-    hour = DateTime.UtcNow.Hour;
-    min = DateTime.UtcNow.Minute;
+    // Stores the UTC wall-clock time of the save, read once.
+    DateTime now = DateTime.UtcNow;
+    hour = now.Hour;
+    min = now.Minute;
   }
 
   void WriteResidencesData() {

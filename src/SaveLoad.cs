@@ -21,8 +21,10 @@ public class SaveLoad : MonoBehaviour {
   /// Only one instance is kept; a later copy destroys its own object.
   /// </summary>
   void Awake() {
-    if(Shared != null)
+    if(Shared != null) {
       Destroy(this.gameObject);
+      return;
+    }
 
     Shared = this;
 
@@ -69,9 +71,9 @@ public class SaveLoad : MonoBehaviour {
 
     if(File.Exists(mainDataFilePath)) {
       BinaryFormatter binary = new BinaryFormatter { Binder = new SaveFileBinder() };
-      FileStream fStream = File.Open(mainDataFilePath, FileMode.Open);
-      MainData mainData = (MainData)binary.Deserialize(fStream);
-      fStream.Close();
+      MainData mainData;
+      using(FileStream fStream = File.Open(mainDataFilePath, FileMode.Open))
+        mainData = (MainData)binary.Deserialize(fStream);
 
       mainData.LoadMainData();
 
@@ -86,9 +88,9 @@ public class SaveLoad : MonoBehaviour {
 
     if(File.Exists(mainDataFilePath)) {
       BinaryFormatter binary = new BinaryFormatter { Binder = new SaveFileBinder() };
-      FileStream fStream = File.Open(mainDataFilePath, FileMode.Open);
-      MainData mainData = (MainData)binary.Deserialize(fStream);
-      fStream.Close();
+      MainData mainData;
+      using(FileStream fStream = File.Open(mainDataFilePath, FileMode.Open))
+        mainData = (MainData)binary.Deserialize(fStream);
 
       return mainData;
     }
@@ -198,9 +200,9 @@ public class SaveLoad : MonoBehaviour {
 
       if(File.Exists(saveDataFilePath)) {
         BinaryFormatter  binary = new BinaryFormatter { Binder = new SaveFileBinder() };
-        FileStream fStream = File.Open(saveDataFilePath, FileMode.Open);
-        SaveData saveData = (SaveData)binary.Deserialize(fStream);
-        fStream.Close();
+        SaveData saveData;
+        using(FileStream fStream = File.Open(saveDataFilePath, FileMode.Open))
+          saveData = (SaveData)binary.Deserialize(fStream);
 
         saveData.LoadGameData();
 
@@ -217,9 +219,9 @@ public class SaveLoad : MonoBehaviour {
 
     if(File.Exists(saveDataFilePath)) {
       BinaryFormatter binary = new BinaryFormatter { Binder = new SaveFileBinder() };
-      FileStream fStream = File.Open(saveDataFilePath, FileMode.Open);
-      SaveData saveData = (SaveData)binary.Deserialize(fStream);
-      fStream.Close();
+      SaveData saveData;
+      using(FileStream fStream = File.Open(saveDataFilePath, FileMode.Open))
+        saveData = (SaveData)binary.Deserialize(fStream);
 
       return saveData;
     }

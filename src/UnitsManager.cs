@@ -17,6 +17,7 @@ public class UnitsManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
 
         Shared = this;
