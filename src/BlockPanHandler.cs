@@ -34,6 +34,7 @@ public class BlockPanHandler : MonoBehaviour, IDragHandler, IEndDragHandler, IPo
 	/// </summary>
 	public void OnDrag(PointerEventData eventData) 
 	{
+		beingDragged = true;
 		BlockPanManager.Shared.Subscribe( this.gameObject );
 	}
 

@@ -23,6 +23,7 @@ public class BlockPanManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(gameObject);
+            return;
         }
         Shared = this;
 

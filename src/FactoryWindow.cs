@@ -36,7 +36,10 @@ public class FactoryWindow : MonoBehaviour
 	void Awake ()
 	{
 		if (Shared != null)
+		{
 			Destroy (gameObject);
+			return;
+		}
 
 		Shared = this;
 		goodsNeedIcons = new List<GoodsNeedIcon> ();

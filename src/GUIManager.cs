@@ -22,6 +22,7 @@ public class GUIManager : MonoBehaviour
 		if( Shared != null )
 		{
 			Destroy(this.gameObject);
+			return;
 		}
 		
 		Shared = this;

@@ -25,7 +25,10 @@ public class GoodsStockWindow : MonoBehaviour {
 	void Awake ()
 	{
 		if (Shared != null)
+		{
 			Destroy (gameObject);
+			return;
+		}
 
 		Shared = this;
 		window = transform.GetComponent<Window> ();

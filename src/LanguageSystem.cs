@@ -12,7 +12,10 @@ public class LanguageSystem : MonoBehaviour
     void Awake()
     {
         if (Shared != null)
+        {
             Destroy(gameObject);
+            return;
+        }
 
         Shared = this;
 

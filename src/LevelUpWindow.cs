@@ -15,7 +15,10 @@ public class LevelUpWindow : MonoBehaviour {
 	void Awake ()
 	{
 		if (Shared != null)
+		{
 			Destroy (gameObject);
+			return;
+		}
 
 		Shared = this;
 	}

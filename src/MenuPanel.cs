@@ -65,6 +65,7 @@ public class MenuPanel : MonoBehaviour, IPointerEnterHandler, IPointerExitHandle
 		if( Shared != null )
 		{
 			Destroy(this.gameObject);
+			return;
 		}
 
 		Shared = this;

@@ -25,7 +25,10 @@ public class OptionsWindow : MonoBehaviour {
 	void Awake ()
 	{
 		if (Shared != null)
+		{
 			Destroy (gameObject);
+			return;
+		}
 
 		Shared = this;
 		window = transform.GetComponent<Window> ();
@@ -102,6 +105,7 @@ public class OptionsWindow : MonoBehaviour {
 
 	public void OnQuitButton ()
 	{
+		GameManager.Shared.IsPaused = false;
 		SceneManager.LoadScene (0);
 	}
 

@@ -21,7 +21,10 @@ public class ResidenceWindow : MonoBehaviour
 	void Awake ()
 	{
 		if (Shared != null)
+		{
 			Destroy (gameObject);
+			return;
+		}
 
 		Shared = this;
 		window = transform.GetComponent<Window> ();
@@ -52,17 +55,24 @@ public class ResidenceWindow : MonoBehaviour
 			return;
 		}
 
-		// Set before the show, not in a callback, because StartShowProcess reads it right away.
+		// Set before the show because StartShowProcess reads it right away; the window sets it again
+		// once it opens.
 		Shared.residence = targetResidence;
 		Shared.StartShowProcess ();
 	}
 
 	private void StartShowProcess ()
 	{
-		StructureIcon.sprite = residence.Structure.StructureIcon;
-		SetupGoodsContainer ();
-		window.ShowWindow (residence.transform, null);
-		StructuresManager.Shared.SelectStructure (residence.Structure);
+		// The goods and the selection are set once the window opens, as the hiding of the window
+		// shown before clears them, the residence too.
+		Residence targetResidence = residence;
+		window.ShowWindow (residence.transform, () =>
+		{
+			residence = targetResidence;
+			StructureIcon.sprite = residence.Structure.StructureIcon;
+			SetupGoodsContainer ();
+			StructuresManager.Shared.SelectStructure (residence.Structure);
+		});
 	}
 
 	private void SetupGoodsContainer ()

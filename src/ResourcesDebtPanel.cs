@@ -26,6 +26,7 @@ public class ResourcesDebtPanel : MonoBehaviour {
 		if (Shared != null)
 		{
 			Destroy (this.gameObject);
+			return;
 		}
 
 		Shared = this;
@@ -43,8 +44,9 @@ public class ResourcesDebtPanel : MonoBehaviour {
 	public void PopBalloons (Structure structure)
 	{
 		// Stops pulses still running from an earlier call so that two coroutines never scale the
-		// same balloon.
+		// same balloon, and brings every balloon back to its normal size.
 		StopAllCoroutines ();
+		WoodBalloon.localScale = StoneBalloon.localScale = GoldBalloon.localScale = Vector3.one;
 
 		if (!GoodsManager.HasInStock (structure.GoodsCost [0].Type, structure.GoodsCost [0].Amount))
 			StartCoroutine (PopBalloon (WoodBalloon));

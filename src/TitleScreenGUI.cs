@@ -10,11 +10,11 @@ public class TitleScreenGUI : MonoBehaviour
 
     void Awake()
     {
-        // Compares against itself, which is never true in Awake, so every instance replaces
-        // Shared.
-        if (Shared == this)
+        // A second instance destroys itself and leaves Shared as it is.
+        if (Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         Shared = this;

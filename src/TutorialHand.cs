@@ -24,6 +24,8 @@ public class TutorialHand : MonoBehaviour
 
     void Update()
     {
+        transform.rotation = Quaternion.Euler(0f, 0f, Angle);
+
         if(WorldTarget != null)
         {
             SetPosition(WorldTarget.position);
@@ -101,7 +103,7 @@ public class TutorialHand : MonoBehaviour
     }
 
     /// <summary>
-    /// Rotation is applied only in the gizmo draw.
+    /// Applies the rotation in the editor too, where Update does not run.
     /// </summary>
     void OnDrawGizmos()
     {

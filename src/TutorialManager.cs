@@ -38,6 +38,7 @@ public class TutorialManager : MonoBehaviour
         if (Shared != null)
         {
             Destroy(this.gameObject);
+            return;
         }
 
         Shared = this;
@@ -107,14 +108,18 @@ public class TutorialManager : MonoBehaviour
     {
         CurrentTutorialIndex = 0;
         DoTutorial = true;
+        enabled = true;
 
-        // Calls OnExit on each queued step before refilling from index zero.
+        // Calls OnExit on each queued step, entering none of them, before refilling from index zero
+        // and entering the first step.
         while (TutorialsQueue.Count > 0)
         {
-            PopTutorial();
+            TutorialsQueue[0].OnExit();
+            TutorialsQueue.RemoveAt(0);
         }
 
         PopulateTutorial();
+        TutorialsQueue[0].OnEnter();
     }
 
     /// <summary>
