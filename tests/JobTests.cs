@@ -50,6 +50,7 @@ public class JobTests
             // The hand points down at the lumber mill, which the camera brought to the middle.
             Assert.True(TutorialManager.Shared.Hand.gameObject.activeSelf);
             Assert.Equal(-90, TutorialManager.Shared.Hand.Angle);
+            Assert.True(Vector3.Distance(Vector3.right, TutorialManager.Shared.Hand.transform.up) < 0.001f);
             Assert.Equal(Vector2.zero, ((RectTransform)TutorialManager.Shared.Hand.transform).anchoredPosition);
         }
     }
@@ -117,6 +118,14 @@ public class JobTests
             Assert.True(game.Until(() => Game.Stock(GoodsType.Wood) > 0, 9));
             Assert.Equal(5, Game.Stock(GoodsType.Wood));
             Assert.Equal(5000 - 100 - 5, Game.Stock(GoodsType.Gold));
+
+            // Short of the tax, a full cycle waits for it and then produces.
+            GoodsManager.GetGoods(GoodsType.Gold, Game.Stock(GoodsType.Gold));
+            game.Run("wait 9");
+            Assert.Equal(5, Game.Stock(GoodsType.Wood));
+            GoodsManager.AddGoods(GoodsType.Gold, 5);
+            Assert.True(game.Until(() => Game.Stock(GoodsType.Wood) == 10, 0.5f));
+            Assert.Equal(0, Game.Stock(GoodsType.Gold));
         }
     }
 
@@ -213,6 +222,18 @@ public class JobTests
             game.Run("tap -5 -7", "wait 0.5", "tap 0 8", "wait 0.5");
             Assert.False(WorkplaceWindow.Shared.IsActive);
             Assert.Null(GUIManager.Shared.ActiveWindow);
+
+            // From a residence needing two goods to one needing one: the window shows the second's.
+            GoodsManager.AddGoods(GoodsType.Wood, 20);
+            game.Build("residences", "residence", 5, -1);
+            game.Build("residences", "residence", 9, 1);
+            Game.All<Residence>().Single(residence => residence.transform.position.x == 5).ForceLevelUp(2, 0);
+            game.Run("tap 5 -1", "wait 1");
+            Assert.Equal(2, ResidenceWindow.Shared.GoodsNeedsIcons.Count(icon => icon.gameObject.activeSelf));
+            game.Run("tap 9 1", "wait 1");
+            Assert.True(ResidenceWindow.Shared.IsActive);
+            Assert.Equal("-1", ResidenceWindow.Shared.GoodsNeedsIcons.Single(icon => icon.gameObject.activeSelf).AmountToConsumeLabel.text);
+            Assert.Contains("buttons: delete close", game.Show());
         }
     }
 
@@ -305,6 +326,11 @@ public class JobTests
         {
             game.Run("button yes");
             Assert.Contains("3 main resources", Game.Text("guide"));
+
+            // A reset refills every step from the first, whichever step is running.
+            TutorialManager.Shared.ResetTutorial();
+            Assert.Equal(TutorialManager.Shared.GameTutorials.Length, TutorialManager.Shared.TutorialsQueue.Count);
+            Assert.Equal(0, TutorialManager.Shared.CurrentTutorialIndex);
         }
 
         using (var game = Game.Island())
@@ -313,6 +339,12 @@ public class JobTests
             string screen = game.Show();
             Assert.Contains("buttons: options build stock\n", screen);
             Assert.DoesNotContain("guide", screen);
+
+            // After a decline, a reset runs the tutorial again from its welcome.
+            TutorialManager.Shared.ResetTutorial();
+            Assert.True(TutorialManager.Shared.enabled);
+            Assert.Contains("Welcome to", Game.Text("guide"));
+            Assert.Contains("buttons: options build stock yes no", game.Show());
         }
     }
 

@@ -111,6 +111,14 @@ public class RuleTests
             var mill = BuildManager.Shared.ForceBuild(BuildManager.GetPrefab("LumberMill"), new Vector3(-13, 0, 7)).GetComponent<Extractor>();
             game.Run("wait 0.1");
             Assert.Equal(mill.Production.Amount, mill.AmountToProduce);
+
+            // With no tree in range it starts, pays into the tax balance and produces nothing.
+            int goldConsumption = GoodsManager.Shared.GoldConsumption;
+            var bare = BuildManager.Shared.ForceBuild(BuildManager.GetPrefab("LumberMill"), new Vector3(5, 0, -1)).GetComponent<Extractor>();
+            game.Run("wait 0.1");
+            Assert.Equal(goldConsumption + bare.GoldTax, GoodsManager.Shared.GoldConsumption);
+            Assert.Equal(0, bare.AmountToProduce);
+            Assert.False(bare.IsProducing);
         }
     }
 
@@ -136,6 +144,15 @@ public class RuleTests
 
             Assert.True(game.Until(() => bakery.IsProducing, 20));
             Assert.Equal(0, bakery.GetInternalGoodsStock()[(int)GoodsType.Grain]);
+
+            // Short of the tax, the cycle waits for it, then bakes from the grain it took.
+            GoodsManager.GetGoods(GoodsType.Gold, Game.Stock(GoodsType.Gold));
+            game.Run("wait 9");
+            Assert.True(bakery.IsProducing);
+            Assert.Equal(0, Game.Stock(GoodsType.Bread));
+            GoodsManager.AddGoods(GoodsType.Gold, bakery.GoldTax);
+            Assert.True(game.Until(() => Game.Stock(GoodsType.Bread) == bakery.Production.Amount, 0.5f));
+            Assert.False(bakery.IsProducing);
         }
     }
 
@@ -158,6 +175,24 @@ public class RuleTests
     }
 
     [Fact]
+    public void AResidenceForcedToALevelAfterItsSetupCountsOnceAndShowsOnlyThatLevel()
+    {
+        using (var game = Game.Island())
+        {
+            var residence = BuildManager.Shared.ForceBuild(BuildManager.GetPrefab("Residence"), new Vector3(5, 0, -1)).GetComponent<Residence>();
+            game.Run("wait 0.1");
+            Assert.Equal(2, UnitsManager.Shared.InGameUnit);
+
+            residence.ForceLevelUp(3, 0);
+            Assert.Equal(2, UnitsManager.Shared.InGameUnit);
+            GoodsManager.SubscribeProducer(0, new Goods(GoodsType.Bread, 3));
+            Assert.Equal(1, GoodsManager.GetBalancePercent(GoodsType.Bread));
+            Assert.False(residence.Meshes[0].gameObject.activeSelf || residence.Meshes[1].gameObject.activeSelf);
+            Assert.True(residence.Meshes[2].gameObject.activeSelf);
+        }
+    }
+
+    [Fact]
     public void TheTownRisesBySubLevelBeforeLevelAndCanBeForced()
     {
         using (Game.Island())
@@ -175,6 +210,12 @@ public class RuleTests
             Assert.Equal(3, leveling.CurrentLevel);
             Assert.Equal(0, leveling.CurrentSubLevel);
             Assert.Equal(14, leveling.UnitsToLevelUp);
+
+            // On the last sublevel there is no next step: its own minimum, never ready.
+            leveling.ForceLevelUp(3, 1);
+            Assert.Equal(14, leveling.UnitsToLevelUp);
+            Assert.False(leveling.CheckGameUnitsNumber());
+            Assert.Equal("0/14", Game.Text("units"));
         }
     }
 
@@ -219,6 +260,30 @@ public class RuleTests
         }
     }
 
+    [Fact]
+    public void ASecondManagerOrWindowDestroysItselfAndLeavesTheFirstShared()
+    {
+        using (var game = Game.Island())
+        {
+            var types = new[]
+            {
+                typeof(StructuresManager), typeof(LevelingSystem), typeof(SaveLoad), typeof(GridManager), typeof(Pathfinder),
+                typeof(UnitsManager), typeof(WorkplaceWindow), typeof(OptionsWindow), typeof(TutorialManager),
+                typeof(LanguageSystem), typeof(LevelUpWindow)
+            };
+            foreach (System.Type type in types)
+            {
+                object first = type.GetField("Shared").GetValue(null);
+                Component second = new GameObject("Second").AddComponent(type);
+                Assert.Same(first, type.GetField("Shared").GetValue(null));
+                game.Player.Frame();
+                Assert.True(second == null, type.Name);
+            }
+            Assert.NotEmpty(StructuresManager.Shared.GetMarketplaces());
+            Assert.Equal(4, LevelingSystem.Shared.UnitsToLevelUp);
+        }
+    }
+
     private class Finished : State
     {
         public Finished(Unit owner) : base(owner) { }
@@ -253,6 +318,14 @@ public class RuleTests
             unit.Brain.PopState();
             game.Player.Frame();
             Assert.False(unit.Brain.HasAGoal);
+            Assert.True(unit.Brain.IsIdle);
+
+            // The last state popped, not a goal, leaves an empty stack that idles on the next frame.
+            unit.Brain.HardClearState();
+            unit.Brain.PushState(new Waiting(unit));
+            unit.Brain.PopState();
+            Assert.Null(unit.Brain.CurrentState);
+            game.Player.Frame();
             Assert.True(unit.Brain.IsIdle);
         }
     }

@@ -55,6 +55,7 @@ public class ToolTests
             combiner.gameObject.AddComponent<MeshFilter>().sharedMesh = Quad(2);
             Tile(combiner.transform, 0, 5);
             combiner.Combine(true);
+            Assert.True(combiner != null);
             Assert.True(combiner.gameObject.activeSelf);
             Assert.Contains(new Vector3(0, 0, 6), combiner.GetComponent<MeshFilter>().mesh.vertices);
             Assert.Equal(6, combiner.GetComponent<MeshFilter>().mesh.vertices.Length);
@@ -130,6 +131,11 @@ public class ToolTests
             Assert.Same(first, pool.Spawn(Vector3.zero));
             pool.CapPoolSize = true;
             Assert.Null(pool.Spawn(Vector3.zero));
+
+            // Populating again clears every item, those in use too.
+            pool.PopulatePool();
+            Assert.True(first == null && grown == null);
+            Assert.Equal(2, pool.transform.childCount);
         }
     }
 
