@@ -248,7 +248,7 @@ public class Player
             var residence = structure.GetComponent<Residence>();
             var workplace = structure.GetComponent<Workplace>();
             string state = residence != null ? " level " + residence.Level + "." + residence.SubLevel + (residence.AlertsIcons.IconIsActive(0) ? " alert: no marketplace" : "")
-                : workplace != null ? string.Format(" {0} {1:P0}", workplace.IsProducing ? "producing" : "idle", workplace.ProducitionProgress) : "";
+                : workplace != null ? string.Format(" {0} {1:P0}", workplace.IsProducing ? "producing" : "idle", workplace.ProductionProgress) : "";
             output.WriteLine("{0} at {1}{2}{3}", structure.Name, Place(structure.transform), structure.IsStaticStructure ? " static" : "", state);
         }
 

@@ -60,7 +60,7 @@ public class FactoryWindow : MonoBehaviour
 
 	private void UpdateProducerFillAmount ()
 	{
-		GoodsProduceFill.fillAmount = factory.ProducitionProgress;
+		GoodsProduceFill.fillAmount = factory.ProductionProgress;
 		// A full bar shows as empty, so the bar restarts rather than sitting at 1 when a cycle
 		// completes.
 		GoodsProduceFill.fillAmount = GoodsProduceFill.fillAmount >= 1 ? 0 : GoodsProduceFill.fillAmount;

@@ -120,7 +120,7 @@ public class GridManager : MonoBehaviour
     /// Returns only the four side neighbours inside the grid. Diagonals are skipped, so paths move
     /// in straight steps.
     /// </summary>
-    public List<Node> GetNeighbours(Node Node)
+    public List<Node> GetNeighbours(Node node)
     {
         List<Node> neighbours = new List<Node>();
 
@@ -131,10 +131,10 @@ public class GridManager : MonoBehaviour
                 if (x == 0 && y == 0)
                     continue;
 
-                int checkX = Node.GridX + x;
-                int checkY = Node.GridY + y;
+                int checkX = node.GridX + x;
+                int checkY = node.GridY + y;
 
-                if(checkX != Node.GridX && checkY == Node.GridY || checkY != Node.GridY && checkX == Node.GridX) //Verifica se esta em cruz
+                if(checkX != node.GridX && checkY == node.GridY || checkY != node.GridY && checkX == node.GridX) //Verifica se esta em cruz
                     if (checkX >= 0 && checkX < gridSizeX && checkY >= 0 && checkY < gridSizeY)
                     {
                         neighbours.Add(grid[checkX, checkY]);

@@ -13,13 +13,13 @@ public class Pathfinder : MonoBehaviour
     private struct PathRequest
     {
         public Vector3 pathStart, pathEnd;
-        public Action<Vector3[], bool> callbak;
+        public Action<Vector3[], bool> callback;
 
         public PathRequest(Vector3 _start, Vector3 _end, Action<Vector3[], bool> _callback)
         {
             pathStart = _start;
             pathEnd = _end;
-            callbak = _callback;
+            callback = _callback;
         }
     }
 
@@ -68,7 +68,7 @@ public class Pathfinder : MonoBehaviour
     {
         // The callback runs while the flag is still set, so a request made inside it is queued and
         // then started by the call below.
-        currentPathRequest.callbak(path, success);
+        currentPathRequest.callback(path, success);
         isProcessingPath = false;
         TryProcessNext();
     }

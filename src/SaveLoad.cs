@@ -47,9 +47,9 @@ public class SaveLoad : MonoBehaviour {
     yield return new WaitForSeconds(2);
 
     if(!gameLoaded) {
-      LoadMesseger level = FindObjectOfType<LoadMesseger>();
+      LoadMesseger loadMesseger = FindObjectOfType<LoadMesseger>();
 
-      if(level == null)
+      if(loadMesseger == null)
         GUIManager.Shared.FadeOut();
 
       // With no main data file, music and SFX default to on.

@@ -124,9 +124,9 @@ public class StructuresManager : MonoBehaviour
         {
             if (item.Value.Count > 0)
             {
-                Workplace structure = item.Value[0].GetComponent<Workplace>();
+                Workplace workplace = item.Value[0].GetComponent<Workplace>();
 
-                if (structure != null && structure.Production.Type == goods)
+                if (workplace != null && workplace.Production.Type == goods)
                 {
                     return item.Value[0];
                 }
@@ -162,14 +162,14 @@ public class StructuresManager : MonoBehaviour
     {
         if(inGameStructures.ContainsKey("Marketplace"))
         {
-            Marketplace[] Marketplaces = new Marketplace[inGameStructures["Marketplace"].Count];
+            Marketplace[] marketplaces = new Marketplace[inGameStructures["Marketplace"].Count];
 
-            for (int i = 0; i < Marketplaces.Length; ++i)
+            for (int i = 0; i < marketplaces.Length; ++i)
             {
-                Marketplaces[i] = inGameStructures["Marketplace"][i].GetComponent<Marketplace>();
+                marketplaces[i] = inGameStructures["Marketplace"][i].GetComponent<Marketplace>();
             }
 
-            return Marketplaces;
+            return marketplaces;
         }
         else
         {

@@ -17,7 +17,7 @@ public abstract class Workplace : MonoBehaviour
     /// <summary>
     /// Fraction from 0 to 1; a ProductionTime of zero gives infinity or NaN.
     /// </summary>
-    public float ProducitionProgress { get { return ElapsedProductionTime / ProductionTime; } }
+    public float ProductionProgress { get { return ElapsedProductionTime / ProductionTime; } }
 
     public bool IsFactory { get { return this is Factory; } }
 

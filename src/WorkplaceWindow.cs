@@ -39,14 +39,14 @@ public class WorkplaceWindow : MonoBehaviour
 	{
 		if (IsActive)
 		{
-			GoodsProduceFill.fillAmount = workplace.ProducitionProgress;
+			GoodsProduceFill.fillAmount = workplace.ProductionProgress;
 			GoodsProduceFill.fillAmount = GoodsProduceFill.fillAmount >= 1 ? 0 : GoodsProduceFill.fillAmount;
 
 			GoldConsumptionFill.fillAmount = GoodsProduceFill.fillAmount;
 		}
 	}
 
-	public static void Show (Workplace targetWorplace)
+	public static void Show (Workplace targetWorkplace)
 	{
 		if (GameManager.Shared.IsPaused)
 			return;
@@ -57,18 +57,18 @@ public class WorkplaceWindow : MonoBehaviour
 			return;
 		}
 
-		if (Shared.workplace == targetWorplace)
+		if (Shared.workplace == targetWorkplace)
 		{
 			Hide ();
 			return;
 		}
 
-		Shared.StartShowWindowProcess (targetWorplace);
+		Shared.StartShowWindowProcess (targetWorkplace);
 	}
 
-	private void StartShowWindowProcess (Workplace targetWorplace)
+	private void StartShowWindowProcess (Workplace targetWorkplace)
 	{
-		window.ShowWindow (targetWorplace.transform, () => OnShowCallback (targetWorplace));
+		window.ShowWindow (targetWorkplace.transform, () => OnShowCallback (targetWorkplace));
 	}
 
 	public void OnShowCallback (Workplace targetWorkplace)
