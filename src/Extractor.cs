@@ -22,7 +22,7 @@ public class Extractor : Workplace {
 
     // Output ratio is resources found over BestEnviromentsAmount. For example, 3 trees with a best
     // of 6 gives 0.5.
-    percentage = (float)enviromentsToExtract.Length / (float)BestEnviromentsAmount;
+    percentage = (float)enviromentsToExtract.Length / BestEnviromentsAmount;
 
     // Capped at 1, so extra resources beyond the best amount add nothing.
     percentage = percentage > 1 ? 1 : percentage;

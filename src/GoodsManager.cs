@@ -226,7 +226,7 @@ public class GoodsManager : MonoBehaviour
         if (production <= 0)
             return 0;
 
-        return (float)production / (float)consumption;
+        return (float)production / consumption;
     }
 
     public static int GetTotalProduction(GoodsType goodsType)

@@ -45,7 +45,7 @@ public class GoodsStockWindow : MonoBehaviour {
 	{
 		// The icon arrays are indexed by the int value of the mode, so the enum must have exactly
 		// the values 0 and 1.
-		Mode = (StockWindowMode)(Mode == StockWindowMode.Balance ? StockWindowMode.Stock : StockWindowMode.Balance);
+		Mode = Mode == StockWindowMode.Balance ? StockWindowMode.Stock : StockWindowMode.Balance;
 
 		for (int i = 0; i < 2; i++)
 		{

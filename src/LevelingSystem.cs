@@ -135,8 +135,7 @@ public class LevelingSystem : MonoBehaviour
         Unlock();
 
         if (showWindow)
-            if (showWindow)
-                LevelUpWindow.Shared.Show(SubLevelProperties);
+            LevelUpWindow.Shared.Show(SubLevelProperties);
 
         return LevelUpType.Level;
     }

@@ -31,7 +31,7 @@ public class MenuStateBuildPanel : MenuState
 		switch( actionID ){
 			case 0:
 				return new MenuStateStructuresTypeSelection();
-			case 1:
+			case Interaction.Build:
 				return new MenuStatePositioning( (StructureCategory)Category );
 			default:
 				return this;

@@ -102,7 +102,7 @@ public class Pathfinder : MonoBehaviour
             Node currentNode = openSet.RemoveFirst();
             closedSet.Add(currentNode);
 
-            if ((object)currentNode == (object)targetNode)
+            if (currentNode == targetNode)
             {
                 pathSuccess = true;
                 break;
@@ -163,7 +163,7 @@ public class Pathfinder : MonoBehaviour
 
         // Walks Parent links back from the end, excluding the start, so the first waypoint is the
         // first step. A start equal to the target gives no waypoints.
-        while ((object)currentNode != (object)startNode)
+        while (currentNode != startNode)
         {
             path.Add(currentNode);
             currentNode = currentNode.Parent;

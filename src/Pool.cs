@@ -16,7 +16,7 @@ public class Pool : MonoBehaviour {
     ClearPool();
 
     for(int i = 0; i < PoolSize; i++) {
-      GameObject go = (GameObject)GameObject.Instantiate(ItemPrefab);
+      GameObject go = GameObject.Instantiate(ItemPrefab);
 
       if(go == null)
         return;
@@ -76,7 +76,7 @@ public class Pool : MonoBehaviour {
     if(CapPoolSize)
       return null;
 
-    GameObject newObj = (GameObject)GameObject.Instantiate(ItemPrefab, spawnPosition, Quaternion.identity);
+    GameObject newObj = GameObject.Instantiate(ItemPrefab, spawnPosition, Quaternion.identity);
 
     if(newObj == null)
       return null;

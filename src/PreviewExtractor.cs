@@ -17,7 +17,7 @@ public class PreviewExtractor : PreviewStructure
             extractorToBuild = structureToBuild.GetComponent<Extractor>();
 
         // Wood extractors count trees in range, and every other production type counts rocks.
-        enviroments = Extractor.GetEnviromentsInRange(transform.position, extractorToBuild.Range, extractorToBuild.Production.Type == GoodsType.Wood ? global::EnviromentType.Tree : global::EnviromentType.Rock);
+        enviroments = Extractor.GetEnviromentsInRange(transform.position, extractorToBuild.Range, extractorToBuild.Production.Type == GoodsType.Wood ? EnviromentType.Tree : EnviromentType.Rock);
 
         ChangeEnviromentsColor(Color.cyan);
         UpdateLabel();
@@ -35,7 +35,7 @@ public class PreviewExtractor : PreviewStructure
 
         // Worked example: 3 resources in range with BestEnviromentsAmount 4 gives 75%, and any
         // count above the best amount is capped at 100%.
-        int perc = (int)(((float)enviroments.Length / (float)extractorToBuild.BestEnviromentsAmount) * 100);
+        int perc = (int)((float)enviroments.Length / extractorToBuild.BestEnviromentsAmount * 100);
         perc = perc >= 100 ? 100 : perc;
 
         PercentageLabel.text = perc.ToString()+"%";

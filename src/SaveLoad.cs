@@ -142,7 +142,7 @@ public class SaveLoad : MonoBehaviour {
     if(slot <= 0 || slot > 3) {
       return false;
     }
-    return SaveData[slot - 1] == null ? false : true;
+    return SaveData[slot - 1] != null;
   }
 
   public void Save(int slot) {

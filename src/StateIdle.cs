@@ -27,7 +27,7 @@ public class StateIdle : State
 
     private Vector3 GetRandomPosition()
     {
-        Vector2 rndPos = Random.insideUnitCircle * (float)Random.Range(2, 5);
+        Vector2 rndPos = Random.insideUnitCircle * Random.Range(2, 5);
         Vector3 newPos = Owner.transform.position;
         newPos.x += rndPos.x;
         newPos.z += rndPos.y;

@@ -32,7 +32,7 @@ public class WorldPositioner : MonoBehaviour
 		// them. For example, on a 1920-wide canvas x=0.75 gives 480.
 		var canvasPoint = new Vector2 (screenPoint.x * _mainCanvas.sizeDelta.x - _mainCanvas.sizeDelta.x * 0.5f,
 				screenPoint.y * _mainCanvas.sizeDelta.y - _mainCanvas.sizeDelta.y * 0.5f);
-		_rectTransform.anchoredPosition = new Vector2 (canvasPoint.x, canvasPoint.y);
+		_rectTransform.anchoredPosition = canvasPoint;
     }
 
 	public void Setup (Transform target, Vector3 offset)
